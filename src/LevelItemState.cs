@@ -1,0 +1,6 @@
+public enum LevelItemState
+{
+    Lock,
+    Unlock,
+    Current
+}
