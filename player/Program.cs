@@ -74,6 +74,7 @@ static class Program
             default:
                 throw new ArgumentException("unknown command");
         }
+        if (w[0] == "click" || w[0] == "slide" || w[0] == "toggle") Engine.Frame();
     }
 
     /// <summary>Prints the active UI objects of each open page with their texts, then the rings and bubbles.</summary>

@@ -327,7 +327,7 @@ public class GameCore : MonoBehaviour, IMsgReceiver, IMsgSender
 
     /// <summary>
     /// Rejects spots within one outer diameter in x and half a diameter in y of an earlier ring, or
-    /// within 1 unit in x of any peg. Pegs are only checked while at least one ring already exists.
+    /// within 1 unit in x of any peg.
     /// </summary>
     bool JudgePos(Vector2 _pos)
     {
@@ -339,13 +339,13 @@ public class GameCore : MonoBehaviour, IMsgReceiver, IMsgSender
             {
                 return false;
             }
-            for (int j = 0; j < columPosList.Count; j++)
+        }
+        for (int j = 0; j < columPosList.Count; j++)
+        {
+            Vector2 columPos = columPosList[j];
+            if (_pos.x > columPos.x - 1 && _pos.x < columPos.x + 1)
             {
-                Vector2 columPos = columPosList[j];
-                if (_pos.x > columPos.x - 1 && _pos.x < columPos.x + 1)
-                {
-                    return false;
-                }
+                return false;
             }
         }
         return true;
