@@ -9,7 +9,9 @@ public class StartTests
     {
         Game.Start();
         Assert.Equal(3, GameConfig.Instance.GameLevelConfigData.GameLevelConfig.Count);
-        Assert.False(UIManager.Instance.GetUI("LogoPage").gameObject.activeSelf);
+        var logo = (WellaVio.Game.LogoPage)UIManager.Instance.GetUI("LogoPage");
+        Assert.Equal(1f, logo.loadingSlider.value);
+        Assert.False(logo.gameObject.activeSelf);
         Assert.NotNull(UIManager.Instance.GetUI("GameUIPage"));
         Assert.NotNull(UIManager.Instance.GetUI("GuidePage"));
         Assert.Single(GameObject.FindGameObjectsWithTag("ColumAnchor"));

@@ -199,7 +199,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     Type element = Element(f.FieldType);
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.GetValue(comp) != null
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(comp) != null
                         || !typeof(Object).IsAssignableFrom(element ?? f.FieldType)) continue;
                     if (!typeof(Component).IsAssignableFrom(element ?? f.FieldType) && (element ?? f.FieldType) != typeof(GameObject))
                     {
