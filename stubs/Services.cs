@@ -22,7 +22,7 @@ namespace UnityEngine.Advertisements
 
 namespace MoreMountains.NiceVibrations
 {
-    public enum HapticTypes { Selection, Success, Warning, Failure, LightImpact, MediumImpact, HeavyImpact }
+    public enum HapticTypes { Selection, Success }
 
     public static class MMVibrationManager
     {

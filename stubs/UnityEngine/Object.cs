@@ -174,8 +174,6 @@ namespace UnityEngine
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get => m_Parent; set => SetParent(value); }
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
         public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
 
         public Vector3 localEulerAngles { set => localRotation = Quaternion.Euler(value); }
