@@ -90,10 +90,14 @@ namespace DG.Tweening
         public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear)
         {
             var points = new List<Vector3>();
+            float[] lengths = null;
             Tweener tween = null;
-            tween = DOTween.To(target, duration, () => { points = path.Prepend(target.localPosition).ToList(); }, p =>
+            tween = DOTween.To(target, duration, () =>
             {
-                float[] lengths = points.Zip(points.Skip(1), Vector3.Distance).ToArray();
+                points = path.Prepend(target.localPosition).ToList();
+                lengths = points.Zip(points.Skip(1), Vector3.Distance).ToArray();
+            }, p =>
+            {
                 float d = lengths.Sum() * p;
                 int i = 0;
                 while (i < lengths.Length - 1 && d > lengths[i]) d -= lengths[i++];
@@ -101,7 +105,7 @@ namespace DG.Tweening
                 target.localPosition = points[i] + dir * (lengths[i] > 0 ? Math.Min(1, d / lengths[i]) : 1);
                 if (tween.m_LookAt is Vector3 forward && dir.sqrMagnitude > 0) target.localRotation = Quaternion.FromToRotation(forward, dir);
             });
-            tween.m_Length = () => points.Zip(points.Skip(1), Vector3.Distance).Sum();
+            tween.m_Length = () => lengths.Sum();
             return tween;
         }
     }
