@@ -57,13 +57,12 @@ public class Fish : MonoBehaviour {
         transform.DOScale(Random.Range(0.5f, 1.1f),0f);
         transform.localPosition = startPos;
         gameObject.SetActive(true);
-        // moveSpeed is overwritten with a jittered copy of itself, so each reuse of the same
-        // pooled object drifts by up to 0.2 more.
-        moveSpeed = Random.Range(moveSpeed - 0.2f, moveSpeed + 0.2f);
+        // Each spawn jitters moveSpeed by up to 0.2 and leaves moveSpeed itself as set.
+        float speed = Random.Range(moveSpeed - 0.2f, moveSpeed + 0.2f);
         Vector3[] path = GetPath().ToArray();
-        // SetSpeedBased makes moveSpeed units per second rather than a duration, so longer paths
+        // SetSpeedBased makes speed units per second rather than a duration, so longer paths
         // take longer.
-        var tweener = transform.DOLocalPath(path, moveSpeed, PathType.CatmullRom).SetSpeedBased(true).SetEase(Ease.Linear).OnComplete(() =>
+        var tweener = transform.DOLocalPath(path, speed, PathType.CatmullRom).SetSpeedBased(true).SetEase(Ease.Linear).OnComplete(() =>
         {
             MonoSingleton<GameObjectPool>.Instance.CollectObject(this.gameObject);
         });

@@ -84,6 +84,7 @@ public class GameFacade : MonoBehaviour, IMsgSender, IMsgReceiver
         Texture2D tex = ScreenCapture.CaptureScreenshotAsTexture();
         tex.Apply();
         byte[] data = tex.EncodeToPNG();
+        Destroy(tex);
         if (!Directory.Exists(captFolder))
         {
             Directory.CreateDirectory(captFolder);

@@ -42,6 +42,14 @@ public class GamePassPage : UIPanel, IMsgReceiver, IMsgSender
             successPage.transform.DOScale(1, 0.5f);
             next_Btn.onClick.AddListener(() => { EnterNext(); });
         }
+        else
+        {
+            successPage.SetActive(false);
+            failedPage.SetActive(true);
+            MsgDispatcher.RegisterLogicMsg(this,(int)EventMsg.AdsFinish,AdsFinish);
+            replay_Btn.onClick.AddListener(() => { MsgDispatcher.SendLogicMsg(this,(int)EventMsg.Replay,null); Close(); });
+            resurrection_Btn.onClick.AddListener(() => { MonoSingleton<UnityAdsHelper>.Instance.ReadyCustomAds("resurrection"); });
+        }
     }
 
     private void AdsFinish(IMsgParam obj)

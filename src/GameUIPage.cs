@@ -129,6 +129,7 @@ public class GameUIPage : UIPanel,IMsgReceiver, IMsgSender
 
     private void Replay(IMsgParam obj)
     {
+        InitGame();
     }
 
     private void NextLevel(IMsgParam obj)
@@ -248,5 +249,7 @@ public class GameUIPage : UIPanel,IMsgReceiver, IMsgSender
         base.Dispose();
         MsgDispatcher.UnRegisterLogicMsg(this,(int)EventMsg.NextLevel,NextLevel);
         MsgDispatcher.UnRegisterLogicMsg(this,(int)EventMsg.Replay,Replay);
+        MsgDispatcher.UnRegisterLogicMsg(this,(int)EventMsg.AdsFinish,AdsFinish);
+        MsgDispatcher.UnRegisterLogicMsg(this,(int)EventMsg.SelectLevel,SelectLevel);
     }
 }

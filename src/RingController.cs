@@ -141,9 +141,8 @@ public class RingController : MonoBehaviour, IMsgSender
             if (IsEnter)
             {
                 Debug.Log($"又出来了！！");
+                IsEnter = false;
             }
-
-            IsEnter = false;
         }
     }
 }

@@ -55,10 +55,13 @@ public class GameplayTests
         Game.Level(3);
         RingController[] rings = Game.Rings;
         Assert.Equal(3, rings.Length);
+        int left = 0;
+        MsgDispatcher.RegisterLogicMsg(new Receiver(), (int)EventMsg.MinScore, p => left++);
         Game.Place(rings[0], Game.Target.position);
         Engine.Run(0.6f);
         Game.Place(rings[0], new Vector3(-5, 0));
         Engine.Frame();
+        Assert.Equal(0, left);
         Game.Place(rings[0], Game.Target.position);
         Engine.Run(0.6f);
         Assert.False(rings[0].IsEnter);
@@ -73,6 +76,9 @@ public class GameplayTests
         Engine.Run(1.1f);
         Assert.Equal("beautiful", ActiveMessage());
         Assert.True(Game.Find<GamePassPage>("GamePassPage").successPage.activeSelf);
+        Game.Place(rings[2], new Vector3(-5, 0));
+        Engine.Frame();
+        Assert.Equal(1, left);
     }
 
     [Fact]
@@ -159,6 +165,9 @@ public class GameplayTests
         Assert.NotEmpty(fish);
         Engine.Run(60);
         Assert.Contains(fish, f => !f.gameObject.activeSelf);
+        float speed = fish[0].moveSpeed;
+        for (int i = 0; i < 300; i++) fish[0].InitFish();
+        Assert.Equal(speed, fish[0].moveSpeed);
     }
 
     [Fact]

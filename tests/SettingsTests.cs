@@ -126,8 +126,16 @@ public class SettingsTests
         var page = Game.Find<GamePassPage>("GamePassPage");
         Assert.False(page.successPage.activeSelf);
         Assert.Equal(0, passed);
-        page.Close();
-        Engine.Frame();
+        RingController ring = Game.Rings.Single();
+        Game.Click("replay_Btn");
+        Engine.Run(1);
+        Assert.Null(UIManager.Instance.GetUI("GamePassPage"));
+        Assert.False(ring);
+        Assert.Single(Game.Rings);
+        facade.Failed();
+        Game.Click("resurrection_Btn");
+        Assert.Null(UIManager.Instance.GetUI("GamePassPage"));
+        Assert.Equal(1, GameConfig.Instance.CurGameLevel);
         facade.Success();
         Assert.True(Game.Find<GamePassPage>("GamePassPage").successPage.activeSelf);
         Assert.Equal(1, passed);
