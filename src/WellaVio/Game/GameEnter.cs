@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
-using WellaVio.Game;
 namespace WellaVio.Game {
 	public class GameEnter : MonoBehaviour, ZLMsg.IMsgReceiver
 	{
@@ -14,28 +13,28 @@ namespace WellaVio.Game {
     {
       Screen.sleepTimeout = SleepTimeout.NeverSleep;
       Application.runInBackground = false;
-      this.DeleteOldFile();
-      ZLMsg.MsgDispatcher.RegisterLogicMsg(this, 1018, new Action<ZLMsg.IMsgParam>(this.LoadedUIConfig));
-      this.StartManager();
+      DeleteOldFile();
+      ZLMsg.MsgDispatcher.RegisterLogicMsg(this, 1018, LoadedUIConfig);
+      StartManager();
     }
 
     private void LoadedUIConfig(ZLMsg.IMsgParam obj)
     {
       // Unsubscribes on first delivery, so the logo page opens only once even if 1018 is sent
       // again.
-      ZLMsg.MsgDispatcher.UnRegisterLogicMsg(this, 1018, new Action<ZLMsg.IMsgParam>(this.LoadedUIConfig));
-      this.LoadLogoPage();
+      ZLMsg.MsgDispatcher.UnRegisterLogicMsg(this, 1018, LoadedUIConfig);
+      LoadLogoPage();
     }
 
     private void Start() => LogTool.Instance.Log("Start");
 
-    private void LoadLogoPage() => UIManager.Instance.OpenUI("LogoPage", null, null);
+    private void LoadLogoPage() => UIManager.Instance.OpenUI("LogoPage");
 
     private void StartManager()
     {
       // Creates one component per type marked StartManager in the game assembly, all attached to a
       // shared root object that is made on first need.
-      foreach (System.Type type in Assembly.Load("Assembly-CSharp").GetTypes())
+      foreach (Type type in Assembly.Load("Assembly-CSharp").GetTypes())
       {
         if (type.GetCustomAttribute<StartManagerAttribute>() != null)
         {

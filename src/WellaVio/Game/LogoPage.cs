@@ -26,14 +26,14 @@ namespace WellaVio.Game
             {
                 CloseLogoPage(null);
                 // Value 1 picks the first game mode; the other button passes 2 to the same page.
-                var a = new UIParam(){ value = 1};
-                UIManager.Instance.OpenUI("GameUIPage", a, null);
+                var param = new UIParam(){ value = 1};
+                UIManager.Instance.OpenUI("GameUIPage", param);
             });
             plateGameStart_Btn.onClick.AddListener(() =>
             {
                 CloseLogoPage(null);
-                var a = new UIParam() { value = 2 };
-                UIManager.Instance.OpenUI("GameUIPage", a, null);
+                var param = new UIParam() { value = 2 };
+                UIManager.Instance.OpenUI("GameUIPage", param);
             });
         }
 
@@ -81,8 +81,8 @@ namespace WellaVio.Game
                 //加载Lua资源
                 AssetBundlesManager.Instance.LoadLua(() =>
                 {
-                    var t = WellaVio.Timer.AddTimer(0.5f);
-                    t.OnCompleted(() =>
+                    var timer = Timer.AddTimer(0.5f);
+                    timer.OnCompleted(() =>
                     {
                         // Closing the page is left to the Lua side, which sends message 1001 once
                         // it has started.
@@ -110,9 +110,9 @@ namespace WellaVio.Game
                     json = "{\"GameLevelConfig\": " + json + "}";
                     Debug.Log(json);
                     var gameLevelConfig = Extensions.EncodeToObject<GameLevelConfigRoot>(json);
-                    // The config is sent out as message 1013 before the game page opens, so
-                    // listeners have it before play begins.
-                    MsgDispatcher.SendLogicMsg(this, 1013, gameLevelConfig);
+                    // The config is sent out as LOAD_GAME_LEVEL_CONFIG before the game page opens,
+                    // so listeners have it before play begins.
+                    MsgDispatcher.SendLogicMsg(this, ReceiveLogicMsg.LOAD_GAME_LEVEL_CONFIG, gameLevelConfig);
                     LogTool.Instance.Log("GameLevelConfig 加载成功");
                     StartGame();
                 }
@@ -127,8 +127,8 @@ namespace WellaVio.Game
         private void StartGame()
         {
             CloseLogoPage(null);
-            var a = new UIParam() { value = 1 };
-            UIManager.Instance.OpenUI("GameUIPage", a, null);
+            var param = new UIParam() { value = 1 };
+            UIManager.Instance.OpenUI("GameUIPage", param);
         }
 
         void UpdateProgress(float f)
