@@ -114,8 +114,7 @@ public class GameConfig : MonoSingleton<GameConfig>, IMsgSender, IMsgReceiver
         }
         if (PlayerPrefs.HasKey(IS_GUIDE))
         {
-            int guid = PlayerPrefs.GetInt(IS_GUIDE);
-            isGuide = guid == 1;
+            isGuide = PlayerPrefs.GetInt(IS_GUIDE) == 1;
         }
         else
         {

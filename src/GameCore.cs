@@ -271,7 +271,7 @@ public class GameCore : MonoBehaviour, IMsgReceiver, IMsgSender
         GameObject parent = new GameObject("Ring");
 
         int spheresNum = 30;
-        float centerOffset = (float)(config.ring_out_radius);
+        float centerOffset = (float)config.ring_out_radius;
         float radius = (float)config.ring_in_radius;
         float theDepth = centerOffset - radius;
         centerOffset -= theDepth / 2;
@@ -318,7 +318,7 @@ public class GameCore : MonoBehaviour, IMsgReceiver, IMsgSender
         // trigger.
         BoxCollider boxCol = parent.AddComponent<BoxCollider>();
         boxCol.size = new Vector3(radius * 2, radius * 2, theDepth / 2);
-        boxCol.isTrigger = true; ;
+        boxCol.isTrigger = true;
         Rigidbody rig = parent.AddComponent<Rigidbody>();
         // Locking z keeps rings on the 2D play plane.
         rig.constraints = RigidbodyConstraints.FreezePositionZ;
